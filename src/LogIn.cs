@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Net.Sockets;
@@ -29,8 +27,8 @@ public class LogIn : MonoBehaviour
         GooglePlayServiceLogin.Init(LoginSuccess, LoginFailed);
 
         GameData.Instance.g_iLogIn = 0;
-        GameData.Instance.g_strWebURL = "http://203.0.113.10/AllinSutda/";
-        GameData.Instance.g_strServerIP = "203.0.113.10";
+        GameData.Instance.g_strWebURL = PlayerPrefs.GetString("WebURL", "http://203.0.113.10/AllinSutda/");
+        GameData.Instance.g_strServerIP = PlayerPrefs.GetString("ServerIP", "203.0.113.10");
         GameData.Instance.g_iServerPort = 40707;
 
         FirebaseMessageCtrl.Init();

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.UI;
 using System;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
@@ -280,7 +278,7 @@ public class MyNetWork : Packet {
 
                     switch (packet.ph.nType)
                     {
-                        case NO_SC_PONG_:
+                        case NO_SC_PING:
                             break;
                         case NO_SC_NOTICE:
                             Lobby.Instance.RecvNotice(gch);
@@ -324,10 +322,10 @@ public class MyNetWork : Packet {
                         case NO_SC_RECEIPT_CHECK:
                             Popup.OnReceiptCheckResult(gch);
                             break;
-                        case NO_SC_CHECK_CASH_LIMIT:
+                        case NO_SC_CASH_LIMIT_CHECK:
                             Popup.Instance.OnCashLimitCheckResult(gch);
                             break;
-                        case NO_SC_SEND_ROOM_MESSAGE:
+                        case NO_SC_HIGHROOM_MAKE:
                             Popup.Instance.ShowRoomMessage(gch);
                             break;
                     }
@@ -384,7 +382,7 @@ public class MyNetWork : Packet {
 
                                 Lobby.Instance.m_bInitGame = false;
                                 break;
-                            case NO_SC_REGAME_USERINFO:
+                            case NO_SC_GAME_SPECTATE:
                                 Game.Instance.RecvGameSpectate(gch);
 
                                 Lobby.Instance.m_bInitGame = false;
@@ -399,14 +397,14 @@ public class MyNetWork : Packet {
                                 Game.Instance.m_obj_Waiting.SetActive(false);
                                 Game.Instance.RecvGameInit(gch);
                                 break;
-                            case NO_SC_REGAME_USERINFO:
+                            case NO_SC_GAME_SPECTATE:
                                 Game.Instance.RecvGameSpectate(gch);
                                 break;
-                            case NO_SC_USER_INFO:
+                            case NO_SC_GAME_USERINFO:
                                 Game.Instance.m_obj_Waiting.SetActive(false);
                                 Game.Instance.RecvUserInfo(gch);
                                 break;
-                            case NO_SC_ROOM_LEAVE:
+                            case NO_SC_GAME_ROOMOUT:
                                 Game.Instance.m_obj_Waiting.SetActive(false);
                                 Game.Instance.RecvGameRoomOut(gch);
                                 break;
@@ -414,23 +412,23 @@ public class MyNetWork : Packet {
                                 Game.Instance.m_obj_Waiting.SetActive(false);
                                 Game.Instance.RecvGameStartGame(gch);
                                 break;
-                            case NO_SC_GAME_PAI:
+                            case NO_SC_GAME_STARTPAI:
                                 Game.Instance.m_obj_Waiting.SetActive(false);
                                 Game.Instance.RecvGameStartPai(gch);
                                 break;
-                            case NO_SC_TURN:
+                            case NO_SC_GAME_TURNUSER:
                                 Game.Instance.m_obj_Waiting.SetActive(false);
                                 Game.Instance.RecvTurnUser(gch);
                                 break;
-                            case NO_SC_BATTING:
+                            case NO_SC_GAME_BETING:
                                 Game.Instance.m_obj_Waiting.SetActive(false);
                                 Game.Instance.RecvBetting(gch);
                                 break;
-                            case NO_SC_BATTING_RESULT:
+                            case NO_SC_GAME_BETING_RESULT:
                                 Game.Instance.m_obj_Waiting.SetActive(false);
                                 Game.Instance.RecvBettingResult(gch);
                                 break;
-                            case NO_SC_NEW_PAI:
+                            case NO_SC_GAME_NEWPAI:
                                 Game.Instance.m_obj_Waiting.SetActive(false);
                                 Game.Instance.RecvNewPai(gch);
                                 break;
@@ -450,7 +448,7 @@ public class MyNetWork : Packet {
                                 Game.Instance.m_obj_Waiting.SetActive(false);
                                 Game.Instance.RecvGameFinish(gch);
                                 break;
-                            case NO_SC_GAME_AUTO:
+                            case NO_SC_GAME_TABLEMONEY_CHARGE:
                                 Game.Instance.m_obj_Waiting.SetActive(false);
                                 Game.Instance.RecvReGameInfo(gch);
                                 break;

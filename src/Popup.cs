@@ -241,7 +241,7 @@ public class Popup : MonoBehaviour
 	{
 		Packet.cs_item_buy packet = new Packet.cs_item_buy();
 		packet.ph.nSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(Packet.cs_item_buy));
-		packet.ph.nType = (int)PacketType.cs_item_buy;
+		packet.ph.nType = Packet.NO_CS_ITEM_BUY;
 		packet.Item = a_iItem;
 		MyNetWork.Instance.SendPacket(MyNetWork.Instance.StructureToByte(packet), packet.ph.nSize,null);
 	}
@@ -252,7 +252,7 @@ public class Popup : MonoBehaviour
 	{
 		Packet.cs_item_buy_start packet = new Packet.cs_item_buy_start();
 		packet.ph.nSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(Packet.cs_item_buy_start));
-		packet.ph.nType = (int)PacketType.cs_item_buy_start;
+		packet.ph.nType = Packet.NO_CS_ITEM_BUY_START;
 		MyNetWork.Instance.SendPacket(MyNetWork.Instance.StructureToByte(packet), packet.ph.nSize,null);
 	}
 	public void OnBtnBuyItem01() {
@@ -338,7 +338,7 @@ public class Popup : MonoBehaviour
 	{
 		Packet.cs_cash_limit_check send = new Packet.cs_cash_limit_check();
 		send.ph.nSize = System.Runtime.InteropServices.Marshal.SizeOf(send);
-		send.ph.nType = (int)PacketType.cs_cash_limit_check;
+		send.ph.nType = Packet.NO_CS_CASH_LIMIT_CHECK;
 		send.productId = id;
 		MyNetWork.Instance.SendPacket(MyNetWork.Instance.StructureToByte(send), send.ph.nSize,null);
 	}
@@ -440,7 +440,7 @@ public class Popup : MonoBehaviour
 		
 		Packet.cs_receipt_check packet = new Packet.cs_receipt_check();
 		packet.ph.nSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(Packet.cs_receipt_check));
-		packet.ph.nType = (int)PacketType.cs_receipt_check;
+		packet.ph.nType = Packet.NO_CS_RECEIPT_CHECK;
 		packet.productId = json["productId"].ToString();
 		packet.purchaseToken = json["purchaseToken"].ToString();
 		MyNetWork.Instance.SendPacket(MyNetWork.Instance.StructureToByte(packet), packet.ph.nSize,null);
@@ -673,7 +673,7 @@ public class Popup : MonoBehaviour
 		{
 			Packet.cs_avatar_change packet = new Packet.cs_avatar_change();
 			packet.ph.nSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(Packet.cs_avatar_change));
-			packet.ph.nType = (int)PacketType.cs_avatar_change;
+			packet.ph.nType = Packet.NO_CS_AVATAR_CHANGE;
 			packet.Avater = m_iSelChar;
 			MyNetWork.Instance.SendPacket(MyNetWork.Instance.StructureToByte(packet), packet.ph.nSize,null);
 			m_obj_popupSelCharbg.SetActive(false);
@@ -771,7 +771,7 @@ public class Popup : MonoBehaviour
 		{
 			Packet.cs_nick_change tmpPK = new Packet.cs_nick_change();
 			tmpPK.ph.nSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(Packet.cs_nick_change));
-			tmpPK.ph.nType = (int)PacketType.cs_nick_change;
+			tmpPK.ph.nType = Packet.NO_CS_NICK_CHANGE;
 			tmpPK.Nick = m_label_Nick.text;
 			MyNetWork.Instance.SendPacket(MyNetWork.Instance.StructureToByte(tmpPK), tmpPK.ph.nSize,null);
 		}

@@ -1,0 +1,48 @@
+using UnityEngine;
+using Xunit;
+using static Play;
+
+public class StartTests
+{
+    [Fact]
+    public void Start_ShowsTheNoticeAndLogIn_OrSendsAnOldVersionToTheMarket()
+    {
+        Server.Version = "4.20";
+        Server.Msg = @"점검 안내\r\n오늘 밤 두 시";
+        try
+        {
+            Start(null);
+            Until(() => Shown("LogIn/m_obj_LogIn"));
+            Assert.Contains("[AlertDialog] 공지사항\n점검 안내\n오늘 밤 두 시", Out.ToString());
+
+            Server.Version = "4.19";
+            Start(null);
+            Until(() => Shown("Popup/m_obj_Alert"));
+            Assert.Equal("현재 버전과 다릅니다. 업데이트 하신 후에 다시 접속하시기 바랍니다.", Text("Popup/m_label_Content"));
+            Assert.False(Shown("LogIn/m_obj_LogIn"));
+            Do("click Popup OnAlertBtnOK");
+            Assert.Contains("[OpenURL] market://details?id=com.example.cardgame", Out.ToString());
+            Assert.True(Host.QuitRequested);
+        }
+        finally
+        {
+            Server.Version = "4.20";
+            Server.Msg = "";
+        }
+    }
+
+    [Fact]
+    public void AlertAndExitButtons_CloseOrQuit()
+    {
+        Start(null);
+        Host.Frame();
+        Do("click Popup DrawPopup ALERT 알림 0", "click Popup OnAlertBtnOK");
+        Assert.False(Shown("Popup/m_obj_Alert"));
+        Assert.False(Host.QuitRequested);
+        Do("click Popup DrawPopup EXIT \"\" 0", "click Popup OnExitBtnNO");
+        Assert.False(Shown("Popup/m_obj_Exit"));
+        Assert.False(Host.QuitRequested);
+        Do("click Popup DrawPopup EXIT \"\" 0", "click Popup OnExitBtnYES");
+        Assert.True(Host.QuitRequested);
+    }
+}
