@@ -85,13 +85,15 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(string a_strProductId)
         {
             Product p = products.WithID(a_strProductId);
-            Console.WriteLine("[Store] purchase " + a_strProductId + (s_bPays ? ": paid" : ": not paid"));
             if (p == null || !s_bPays)
             {
+                Console.WriteLine("[Store] purchase " + a_strProductId + ": not paid");
                 m_listener.OnPurchaseFailed(p, p == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined);
                 return;
             }
-            string strJson = JsonSerializer.Serialize(new Dictionary<string, string> { ["productId"] = a_strProductId, ["purchaseToken"] = Guid.NewGuid().ToString("N") });
+            string strToken = Guid.NewGuid().ToString("N");
+            Console.WriteLine("[Store] purchase " + a_strProductId + ": paid, token " + strToken);
+            string strJson = JsonSerializer.Serialize(new Dictionary<string, string> { ["productId"] = a_strProductId, ["purchaseToken"] = strToken });
             string strPayload = JsonSerializer.Serialize(new Dictionary<string, string> { ["json"] = strJson, ["signature"] = "" });
             p.receipt = JsonSerializer.Serialize(new Dictionary<string, string> { ["Store"] = "GooglePlay", ["Payload"] = strPayload });
             m_listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = p });

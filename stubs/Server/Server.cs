@@ -248,7 +248,9 @@ public static class Server
                 Send(NO_SC_CASH_LIMIT_CHECK, new sc_cash_limit_check { errorcode = s_strProduct.Contains(strProduct) ? 0 : -4, productId = strProduct });
                 break;
             case NO_CS_RECEIPT_CHECK:
-                Send(NO_SC_RECEIPT_CHECK, new sc_receipt_check { ErrorCode = -2, productId = Read<cs_receipt_check>(a_buf).productId, Info = Info(me) });
+                cs_receipt_check receipt = Read<cs_receipt_check>(a_buf);
+                Console.WriteLine("[receipt] " + receipt.productId + " " + receipt.purchaseToken + ": refused, no store to verify with");
+                Send(NO_SC_RECEIPT_CHECK, new sc_receipt_check { ErrorCode = -2, productId = receipt.productId, Info = Info(me) });
                 break;
         }
         return me;
