@@ -74,10 +74,9 @@ public class LoginTests
         Me.Conn.Close();
         Do("click Popup DrawPopup SHOP \"\" 0", "click Popup OnBtnSHOP_Close");
         Until(() => Shown("Popup/m_obj_Reconnect"));
-        Do("click Popup OnAlertBtnOK", "click Popup OnReconBtnCancel");
-        Host.QuitRequested = false;
+        Do("click Popup OnReconBtnCancel");
+        Assert.True(Host.QuitRequested);
 
-        Start("drop@example.com", null);
         LogIn("drop@example.com");
         Me.Conn.Close();
         Until(() => { Host.Skip(4); Thread.Sleep(20); return Shown("Popup/m_obj_Reconnect"); });
