@@ -391,17 +391,12 @@ public class Game : Packet
         }
     }
 
-    void Send(object a_packet)
-    {
-        MyNetWork.Instance.SendPacket(MyNetWork.Instance.StructureToByte(a_packet), Marshal.SizeOf(a_packet), null);
-    }
-
     public void SendTableMoneyCharge()
     {
         cs_game_tablemoney_charge packet = new cs_game_tablemoney_charge();
         packet.ph.nSize = Marshal.SizeOf(typeof(cs_game_tablemoney_charge));
         packet.ph.nType = NO_CS_GAME_TAGBLEMONEY_CHARGE;
-        Send(packet);
+        MyNetWork.Instance.SendPacket(MyNetWork.Instance.StructureToByte(packet), packet.ph.nSize, null);
     }
 
     public void SendGameFinish()
@@ -410,7 +405,7 @@ public class Game : Packet
         packet.ph.nSize = Marshal.SizeOf(typeof(cs_game_finish));
         packet.ph.nType = NO_CS_GAME_FINISH;
         packet.UserIdx = GameData.Instance.g_iMyIDX;
-        Send(packet);
+        MyNetWork.Instance.SendPacket(MyNetWork.Instance.StructureToByte(packet), packet.ph.nSize, null);
     }
 
     public void SendRoomOut()
@@ -419,6 +414,6 @@ public class Game : Packet
         packet.ph.nSize = Marshal.SizeOf(typeof(cs_room_out));
         packet.ph.nType = NO_CS_ROOM_OUT;
         packet.RoomNo = m_iRoomNo;
-        Send(packet);
+        MyNetWork.Instance.SendPacket(MyNetWork.Instance.StructureToByte(packet), packet.ph.nSize, null);
     }
 }
