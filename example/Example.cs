@@ -63,6 +63,7 @@ public static class Example
             go.AddComponent<UIWrapContent>();
             go.SetActive(true);
         }
+        Host.Find("Game/m_obj_ChipBox").SetActive(true);
     }
 
     static object Part(GameObject a_parent, string a_strName, Type a_type)

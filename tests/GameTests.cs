@@ -173,19 +173,19 @@ public class GameTests
     }
 
     [Fact]
-    public void Chips_StartAtTheBettorsPlace_AndMoveIntoThePot()
+    public void Chips_OfABetResult_StartUnderTheChipBox_AndMoveIntoThePot()
     {
         Start(null);
-        GameObject obj = NGUITools.AddChild(Obj("Game"), Resources.Load("Prefabs/Chips") as GameObject);
-        Chips chips = obj.GetComponent<Chips>();
-        chips.m_iPos = 3;
-        chips.m_iChips = bHALF;
-        obj.transform.localPosition = new Vector3(0, 0, 7);
         Host.Frame();
-        Vector3 v = obj.transform.localPosition;
-        Assert.InRange(v.x, -160, 39);
-        Assert.InRange(v.y, 70, 149);
-        Assert.Equal(0, v.z);
+        using Peer peer = new Peer(7);
+        peer.Send(NO_SC_GAME_INIT, Init((7, "나", 5000), (0, "", 0), (0, "", 0), (8, "상대", 6000)));
+        peer.Send(NO_SC_GAME_BETING_RESULT, new sc_game_beting_result { UserIdx = 8, BetingSelect = bHALF, TotalMoney = 450, TableMoney = 5750 });
+        Until(() => Obj("Game/m_obj_ChipBox").transform.childCount == 1);
+        Host.Frame();
+        Transform chip = Obj("Game/m_obj_ChipBox").transform.GetChild(0);
+        Assert.Equal(3, chip.GetComponent<Chips>().m_iPos);
+        Assert.InRange(chip.localPosition.x, -160, 39);
+        Assert.InRange(chip.localPosition.y, 70, 149);
     }
 
     [Fact]
