@@ -85,6 +85,10 @@ public class LogIn : MonoBehaviour
                 }
             }
         }
+        else
+        {
+            DrawAlert("서버와의 접속이 종료되었습니다. 네트워크를 상태를 확인 후에 다시 접속해 주십시요.", 1);
+        }
     }
 
     public void ConncetButtonPress()
@@ -132,7 +136,16 @@ public class LogIn : MonoBehaviour
                             StartCoroutine("SignIn");
                         }
                         break;
+                    default:
+                        LoginFailed();
+                        DrawAlert("CheckMembers Failed : " + ErrorCode, 0);
+                        break;
                 }
+            }
+            else
+            {
+                LoginFailed();
+                DrawAlert("네트워크 불량", 0);
             }
         }
         else
@@ -143,7 +156,7 @@ public class LogIn : MonoBehaviour
 
     private IEnumerator SignIn()
     {
-        string urlStr = GameData.Instance.g_strWebURL + "join.php?ID=" + GameData.Instance.g_strID;
+        string urlStr = GameData.Instance.g_strWebURL + "join.php?ID=" + Uri.EscapeDataString(GameData.Instance.g_strID);
         WWW www = new WWW(urlStr);
         yield return www;
 
@@ -172,10 +185,16 @@ public class LogIn : MonoBehaviour
             {
                 PlayerPrefs.SetInt("AutoLogIn", 0);  
                 GooglePlayServiceLogin.SignOut();
+                m_obj_LogIn.SetActive(true);
 
                 string msg = "JoinMembers Failed : " + ErrorCode;
                 DrawAlert(msg, 0);
             }
+        }
+        else
+        {
+            LoginFailed();
+            DrawAlert("네트워크 불량", 0);
         }
     }
 
@@ -201,6 +220,6 @@ public class LogIn : MonoBehaviour
 
     static public string GetEncodedString<T>(T src)
     {
-        return System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(src.ToString()));
+        return System.Uri.EscapeDataString(System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(src.ToString())));
     }
 }

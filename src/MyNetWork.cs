@@ -236,7 +236,7 @@ public class MyNetWork : Packet {
                 if (g_NetWorkStream.DataAvailable)
                 {
                     byte[] TempReadBuffer = new byte[20480];
-                    int iBuffSize = g_NetWorkStream.Read(TempReadBuffer, 0, TempReadBuffer.Length);
+                    int iBuffSize = g_NetWorkStream.Read(TempReadBuffer, 0, ReadBuffer.Length - m_iReadBuffer);
 
                     if (m_iReadBuffer >= 20000)
                     {

@@ -7,7 +7,7 @@ using static Play;
 public class FramingTests
 {
     [Fact]
-    public void PartialPacketWaits_AndTwoInOneRead_AreHandledInOrder()
+    public void PartialPacketWaits_AndTwoInOneRead_AndABurstPastTheBuffer_AreHandledInOrder()
     {
         Start(null);
         Host.Frame();
@@ -21,6 +21,10 @@ public class FramingTests
         Until(() => Text("Lobby/m_label_Notice1") != "");
         Assert.Equal("첫째", Text("Lobby/m_label_Notice1"));
         Until(() => Text("Lobby/m_label_Notice1") == "둘째");
+
+        peer.Send(Enumerable.Range(0, 100).SelectMany(i => Peer.Bytes(NO_SC_NOTICE, new sc_notice { Notice1 = "n" + i })).ToArray());
+        System.Threading.Thread.Sleep(100);
+        Until(() => Text("Lobby/m_label_Notice1") == "n99");
     }
 
     [Fact]

@@ -15,7 +15,7 @@ public class LoginTests
         Assert.False(Shown("Lobby/m_obj_LogIn"));
         Assert.True(Shown("Popup/m_obj_ChgNick"));
         Assert.Equal("10,000,000", Text("Lobby/m_label_Money"));
-        Assert.Contains("join.php?ID=new1@example.com", Out.ToString());
+        Assert.Contains("join.php?ID=new1%40example.com", Out.ToString());
         Assert.Contains("[Audio] Play m_snd_BGM", Out.ToString());
     }
 
@@ -23,21 +23,38 @@ public class LoginTests
     public void MemberWithNick_ReachesTheLobby_AndTheNextStartLogsInByItself()
     {
         string strPrefs = Path.GetTempFileName();
-        LogIn("nick1@example.com", "별빛", strPrefs);
-        Start("nick1@example.com", strPrefs);
+        LogIn("yu~na+sutda@example.com", "별빛", strPrefs);
+        Start("yu~na+sutda@example.com", strPrefs);
         Until(() => Shown("Lobby/m_obj_Lobby"));
         Assert.False(Shown("Popup/m_obj_ChgNick"));
         Assert.Equal("별빛", Text("Lobby/m_label_Nick"));
     }
 
     [Fact]
-    public void NoAccountOrNoGameServer_ShowTheLogInAgainOrTheAlert()
+    public void NoAccountNoWebOrNoGameServer_ShowTheLogInAgainOrTheAlert()
     {
         Start(null);
         Until(() => Shown("LogIn/m_obj_LogIn"));
         Do("click LogIn ConncetButtonPress");
         Assert.True(Shown("LogIn/m_obj_LogIn"));
         Assert.Equal(0, PlayerPrefs.GetInt("AutoLogIn", 9));
+
+        Start("noweb@example.com");
+        Until(() => Shown("LogIn/m_obj_LogIn"));
+        GameData.Instance.g_strWebURL = "http://127.0.0.1:" + FreePort() + "/AllinSutda/";
+        Do("click LogIn ConncetButtonPress");
+        Until(() => Shown("Popup/m_obj_Alert"));
+        Assert.Equal("네트워크 불량", Text("Popup/m_label_Content"));
+        Assert.True(Shown("LogIn/m_obj_LogIn"));
+        Assert.Equal(0, PlayerPrefs.GetInt("AutoLogIn", 9));
+
+        Start("nobody");
+        Until(() => Shown("LogIn/m_obj_LogIn"));
+        Do("click LogIn ConncetButtonPress");
+        Until(() => Shown("Popup/m_obj_Alert"));
+        Assert.Equal("JoinMembers Failed : 1", Text("Popup/m_label_Content"));
+        Do("click Popup OnAlertBtnOK");
+        Assert.True(Shown("LogIn/m_obj_LogIn"));
 
         Start("down@example.com");
         GameData.Instance.g_iServerPort = FreePort();

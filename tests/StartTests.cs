@@ -5,7 +5,7 @@ using static Play;
 public class StartTests
 {
     [Fact]
-    public void Start_ShowsTheNoticeAndLogIn_OrSendsAnOldVersionToTheMarket()
+    public void Start_ShowsTheNoticeAndLogIn_OrSendsAnOldVersionToTheMarket_OrAlertsWithoutTheServer()
     {
         Server.Version = "4.20";
         Server.Msg = @"점검 안내\r\n오늘 밤 두 시";
@@ -23,6 +23,12 @@ public class StartTests
             Do("click Popup OnAlertBtnOK");
             Assert.Contains("[OpenURL] market://details?id=com.example.cardgame", Out.ToString());
             Assert.True(Host.QuitRequested);
+
+            Host.Clear();
+            Example.Start(null, "http://127.0.0.1:" + FreePort() + "/AllinSutda/", "127.0.0.1", System.IO.Path.GetTempFileName());
+            Until(() => Shown("Popup/m_obj_Alert"));
+            Assert.StartsWith("서버와의 접속이 종료되었습니다.", Text("Popup/m_label_Content"));
+            Assert.False(Shown("LogIn/m_obj_LogIn"));
         }
         finally
         {

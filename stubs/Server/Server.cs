@@ -65,7 +65,7 @@ public static class Server
 
     static string Base64(string a_str)
     {
-        try { return Encoding.UTF8.GetString(Convert.FromBase64String((a_str ?? "").Replace(' ', '+'))); }
+        try { return Encoding.UTF8.GetString(Convert.FromBase64String(a_str ?? "")); }
         catch (FormatException) { return ""; }
     }
 
