@@ -395,7 +395,7 @@ public class Game : Packet
     {
         cs_game_tablemoney_charge packet = new cs_game_tablemoney_charge();
         packet.ph.nSize = Marshal.SizeOf(typeof(cs_game_tablemoney_charge));
-        packet.ph.nType = NO_CS_GAME_TAGBLEMONEY_CHARGE;
+        packet.ph.nType = NO_CS_GAME_TABLEMONEY_CHARGE;
         MyNetWork.Instance.SendPacket(MyNetWork.Instance.StructureToByte(packet), packet.ph.nSize, null);
     }
 

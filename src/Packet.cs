@@ -114,7 +114,7 @@ public class Packet : UnityEngine.MonoBehaviour
 	public const int NO_CS_VIDEO_END = 1071;
 	public const int NO_CS_LOBBY_RECONN = 1080;
 	public const int NO_CS_FREE_MONEY = 1091;
-	public const int NO_CS_GAME_TAGBLEMONEY_CHARGE = 1025;
+	public const int NO_CS_GAME_TABLEMONEY_CHARGE = 1025;
 	public const int NO_CS_GAME_FINISH_DELAY = 1026;
 	public const int NO_SC_LOGIN = 2001;
 	public const int NO_SC_LOGOUT = 2002;
@@ -175,7 +175,7 @@ public class Packet : UnityEngine.MonoBehaviour
 	public struct cs_avatar_change
 	{
 		public Packet.packet_header ph;
-		public int Avater;
+		public int Avatar;
 	}
 	[StructLayout(LayoutKind.Sequential, Pack = 1)]
 	public struct cs_bankmoney_update

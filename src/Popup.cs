@@ -674,7 +674,7 @@ public class Popup : MonoBehaviour
 			Packet.cs_avatar_change packet = new Packet.cs_avatar_change();
 			packet.ph.nSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(Packet.cs_avatar_change));
 			packet.ph.nType = Packet.NO_CS_AVATAR_CHANGE;
-			packet.Avater = m_iSelChar;
+			packet.Avatar = m_iSelChar;
 			MyNetWork.Instance.SendPacket(MyNetWork.Instance.StructureToByte(packet), packet.ph.nSize,null);
 			m_obj_popupSelCharbg.SetActive(false);
 		}

@@ -92,7 +92,7 @@ public class GameTests
 
         Do("click Popup OnBtnReGame");
         Assert.False(Shown("Popup/m_obj_ReGame"));
-        Assert.Equal(NO_CS_GAME_TAGBLEMONEY_CHARGE, peer.Read().type);
+        Assert.Equal(NO_CS_GAME_TABLEMONEY_CHARGE, peer.Read().type);
         (int type, byte[] bytes) finish = peer.Read();
         Assert.Equal(NO_CS_GAME_FINISH, finish.type);
         Assert.Equal(7, Server.Read<cs_game_finish>(finish.bytes).UserIdx);

@@ -206,7 +206,7 @@ public static class Server
                 Send(NO_SC_NICK_CHANGE, new sc_nick_change { ErrorCode = bTaken ? -1 : 0, Nick = strNick });
                 break;
             case NO_CS_AVATAR_CHANGE:
-                me.Avatar = Read<cs_avatar_change>(a_buf).Avater;
+                me.Avatar = Read<cs_avatar_change>(a_buf).Avatar;
                 Send(NO_SC_AVATAR_CHANGE, new sc_avatar_change { Avatar = me.Avatar });
                 break;
             case NO_CS_ROOM_INTO:
@@ -227,7 +227,7 @@ public static class Server
                 me.TableMoney = 0;
                 Send(NO_SC_ROOM_OUT, new sc_room_out { UserIdx = me.Idx });
                 break;
-            case NO_CS_GAME_TAGBLEMONEY_CHARGE:
+            case NO_CS_GAME_TABLEMONEY_CHARGE:
                 me.TableMoney = Math.Min(me.Money, MinMoney(me.RoomNo) * 10);
                 Send(NO_SC_GAME_TABLEMONEY_CHARGE, new sc_game_tablemoney_charge { UserIdx = me.Idx, Money = me.Money, TableMoney = me.TableMoney });
                 break;
