@@ -29,7 +29,7 @@ public class LogIn : MonoBehaviour
         GameData.Instance.g_iLogIn = 0;
         GameData.Instance.g_strWebURL = PlayerPrefs.GetString("WebURL", "http://203.0.113.10/AllinSutda/");
         GameData.Instance.g_strServerIP = PlayerPrefs.GetString("ServerIP", "203.0.113.10");
-        GameData.Instance.g_iServerPort = 40707;
+        GameData.Instance.g_iServerPort = Packet.MY_PORT;
 
         FirebaseMessageCtrl.Init();
 
@@ -51,7 +51,7 @@ public class LogIn : MonoBehaviour
             //버전체크
             JSONObject obj = JSONObject.Parse(www.text);
 
-            string strVerson = obj.GetString("VER");
+            string strVersion = obj.GetString("VER");
             string strMsg = obj.GetString("MSG");
             string strEvent = obj.GetString("EVENT");
 
@@ -66,9 +66,9 @@ public class LogIn : MonoBehaviour
                 GameData.Instance.g_strEvent = strEvent.Replace(@"\r\n", "\n");
             }
 
-            Debug.Log(strVerson + " " + APP_VERSION);
+            Debug.Log(strVersion + " " + APP_VERSION);
 
-            if (strVerson != APP_VERSION)
+            if (strVersion != APP_VERSION)
             {
                 DrawAlert("현재 버전과 다릅니다. 업데이트 하신 후에 다시 접속하시기 바랍니다.", 2);
             }
@@ -107,9 +107,7 @@ public class LogIn : MonoBehaviour
     {
         if (MyNetWork.Instance.ChkNetWork())
         {
-            string urlStr = string.Empty;
-
-            urlStr = GameData.Instance.g_strWebURL + "check_id.php?ID=" + GetEncodedString(GameData.Instance.g_strID) + "&REGID=" + GetEncodedString(FirebaseMessageCtrl.GetRegID());
+            string urlStr = GameData.Instance.g_strWebURL + "check_id.php?ID=" + GetEncodedString(GameData.Instance.g_strID) + "&REGID=" + GetEncodedString(FirebaseMessageCtrl.GetRegID());
             Debug.Log("firebase id : " + FirebaseMessageCtrl.GetRegID());
             WWW www = new WWW(urlStr);
             yield return www;
