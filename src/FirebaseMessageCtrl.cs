@@ -4,8 +4,6 @@ using Firebase.Messaging;
 
 public class FirebaseMessageCtrl
 {
-    static EventHandler<MessageReceivedEventArgs> hg;
-
     public static void Init()
     {
         FirebaseMessaging.MessageReceived += FirebaseMessaging_MessageReceived;
@@ -14,14 +12,14 @@ public class FirebaseMessageCtrl
 
 
     /// <summary>
-    /// 령등로 등학된 toekn을 얻는다.
+    /// Firebase에 등록된 token을 얻는다.
     /// </summary>
     /// <returns>return token</returns>
     public static String GetRegID()
     {
-        using (AndroidJavaClass jactivity = new AndroidJavaClass("com.google.firebase.iid.FirebaseInstanceId"))
+        using (AndroidJavaClass jInstanceId = new AndroidJavaClass("com.google.firebase.iid.FirebaseInstanceId"))
         {
-            return jactivity.CallStatic<AndroidJavaObject>("getInstance").Call<string>("getToken"); ;          
+            return jInstanceId.CallStatic<AndroidJavaObject>("getInstance").Call<string>("getToken");
         }
     }
 
