@@ -159,13 +159,11 @@ public class MyNetWork : Packet {
         {
             m_fPingTimer = 0.0f;
 
-            byte[] sendByte = new byte[NO_CS_GAME_DELPAI_RESULT];
-
             cs_ping packet = new cs_ping();
             packet.ph.nSize = Marshal.SizeOf(typeof(cs_ping));
             packet.ph.nType = NO_CS_PING;
 
-            sendByte = StructureToByte(packet);
+            byte[] sendByte = StructureToByte(packet);
             SendPacket(sendByte, packet.ph.nSize);
         }
     }
