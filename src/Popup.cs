@@ -373,8 +373,7 @@ public class Popup : MonoBehaviour
 
 	IEnumerator getLimitMoney2()
 	{
-		string urlStr = string.Empty;
-		urlStr = GameData.Instance.g_strWebURL + "item_month_cash.php?IDX=" + GameData.Instance.g_iMyIDX.ToString();
+		string urlStr = GameData.Instance.g_strWebURL + "item_month_cash.php?IDX=" + GameData.Instance.g_iMyIDX.ToString();
 		WWW www = new WWW(urlStr);
 		
 		while(!www.isDone)
@@ -454,8 +453,7 @@ public class Popup : MonoBehaviour
 	IEnumerator set_RankList()
 	{
 		
-		string urlStr = string.Empty;        
-		urlStr = GameData.Instance.g_strWebURL + "total_ranking.php";
+		string urlStr = GameData.Instance.g_strWebURL + "total_ranking.php";
 		WWW www = new WWW(urlStr);
 		while(!www.isDone)
 		{
@@ -490,9 +488,7 @@ public class Popup : MonoBehaviour
 
 	IEnumerator set_RankList2()
 	{
-		string urlStr = string.Empty;
-		
-		urlStr = GameData.Instance.g_strWebURL + "season_ranking.php";
+		string urlStr = GameData.Instance.g_strWebURL + "season_ranking.php";
 		WWW www = new WWW(urlStr);
 		while(!www.isDone)
 		{
@@ -646,7 +642,6 @@ public class Popup : MonoBehaviour
 	{
 		if(m_webView == null)
 		{
-			m_webView = GetComponent<UniWebView>();
 			m_webView = this.gameObject.AddComponent<UniWebView>();
 			
 			m_webView.insets = new UniWebViewEdgeInsets(0, 0, 0, 0);
@@ -698,8 +693,7 @@ public class Popup : MonoBehaviour
 	IEnumerator get_ItemRemainDay()
 	{
 		
-		string urlStr = string.Empty;
-		urlStr = GameData.Instance.g_strWebURL + "item_date.php?IDX=" + GameData.Instance.g_iMyIDX.ToString();
+		string urlStr = GameData.Instance.g_strWebURL + "item_date.php?IDX=" + GameData.Instance.g_iMyIDX.ToString();
 		WWW www = new WWW(urlStr);
 		
 		while(!www.isDone)
@@ -819,17 +813,13 @@ public class Popup : MonoBehaviour
 			}
 			else
 			{
-				string strTemp = string.Empty;
-				long iTemp = a_iMoney;
-
-				long Jo = (long)a_iMoney / (1000000000000);
+				long Jo = a_iMoney / 1000000000000;
 				a_iMoney %= 1000000000000;
-				long Uk = (long)a_iMoney / (100000000);
+				long Uk = a_iMoney / 100000000;
 				a_iMoney %= 100000000;
-				long Man = (long)a_iMoney / (10000);
+				long Man = a_iMoney / 10000;
 				a_iMoney %= 10000;
-				long Il = (long)a_iMoney;
-				string Txt = string.Empty;
+				long Il = a_iMoney;
 				string Temp = string.Empty;
 				if(Jo > 0)
 				{
@@ -865,17 +855,13 @@ public class Popup : MonoBehaviour
 			}
 			else
 			{
-				string strTemp = string.Empty;
-				long iTemp = a_iMoney;
-				
-				long Jo = (long)a_iMoney / (1000000000000);
+				long Jo = a_iMoney / 1000000000000;
 				a_iMoney %= 1000000000000;
-				long Uk = (long)a_iMoney / (100000000);
+				long Uk = a_iMoney / 100000000;
 				a_iMoney %= 100000000;
-				long Man = (long)a_iMoney / (10000);
+				long Man = a_iMoney / 10000;
 				a_iMoney %= 10000;
-				long Il = (long)a_iMoney;
-				string Txt = string.Empty;
+				long Il = a_iMoney;
 				string Temp = string.Empty;
 				if(Jo > 0)
 				{
