@@ -9,7 +9,6 @@ public class LogIn : MonoBehaviour
 {
     public static LogIn Instance;
     public Texture2D bigPicture;
-    int LastNotificationId = 0;
 
     public GameObject m_obj_LogIn;
     public UILabel m_label_UserID;
