@@ -168,9 +168,6 @@ public class Packet : UnityEngine.MonoBehaviour
 	public const int NO_SC_CASH_LIMIT_CHECK = 2076;
 	public const int NO_CS_GOOGLEPURCHASEINFOREQUEST = 9091;
 	public const int NO_SC_GOOGLEPURCHASEINFORESULT = 9093;
-	public Packet()
-	{
-	}
 	[StructLayout(LayoutKind.Sequential, Pack = 1)]
 	public struct cs_avatar_change
 	{
